@@ -64,6 +64,7 @@ public class CannonZone : MonoBehaviour
             // Controls, collision and physics are all turned off first so nothing moves the spider
             // once it is parented to the cannon.
             spiderController.enabled = false;
+            spiderController.isSpiderIn = true;
         }
 
         // Disable spider's CharacterController

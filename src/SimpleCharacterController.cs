@@ -14,11 +14,11 @@ public class SimpleCharacterController : MonoBehaviour
     public float groundCheckDistance = 0.1f;
     public LayerMask groundMask = 1; // Default layer
 
-    private CharacterController controller;
+    protected CharacterController controller;
     private PlayerInput playerInput;
     private Vector2 moveInput;
     private bool jumpInput;
-    private Vector3 velocity;
+    protected Vector3 velocity;
     private bool isGrounded;
 
     private void Awake()
@@ -45,6 +45,8 @@ public class SimpleCharacterController : MonoBehaviour
             playerInput.actions["Move"].canceled -= OnMoveCanceled;
             playerInput.actions["Jump"].performed -= OnJumpPerformed;
         }
+        // A release while disabled is not heard, so a held direction is dropped here.
+        moveInput = Vector2.zero;
     }
 
     private void Update()
