@@ -16,7 +16,7 @@ namespace UnityEngine
 
         internal bool IsLive => enabled && !destroyed && gameObject.activeInHierarchy;
 
-        internal bool HasBody => this is CharacterController || gameObject.GetComponent<Rigidbody>() != null;
+        internal bool HasRigidbody => gameObject.GetComponent<Rigidbody>() != null;
     }
 
     public class BoxCollider : Collider
@@ -209,7 +209,8 @@ namespace UnityEngine
                     Collider a = live[i];
                     Collider b = live[j];
                     bool trigger = a.isTrigger || b.isTrigger;
-                    if (a.gameObject == b.gameObject || !(trigger ? a.HasBody || b.HasBody : a.GetComponent<Rigidbody>() != null || b.GetComponent<Rigidbody>() != null))
+                    bool moving = a.HasRigidbody || b.HasRigidbody || (trigger && (a is CharacterController || b is CharacterController));
+                    if (a.gameObject == b.gameObject || !moving)
                     {
                         continue;
                     }
