@@ -200,6 +200,7 @@ namespace UnityEngine
         internal static void Step()
         {
             List<Collider> live = Live();
+            Bounds[] boxes = live.ConvertAll(c => c.bounds).ToArray();
             var now = new HashSet<(Collider, Collider)>();
             var entered = new List<(Collider, Collider)>();
             for (int i = 0; i < live.Count; i++)
@@ -214,12 +215,12 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    Bounds boxA = a.bounds;
+                    Bounds boxA = boxes[i];
                     if (!trigger)
                     {
                         boxA.Expand(ContactOffset * 2f);
                     }
-                    if (boxA.Intersects(b.bounds) && now.Add((a, b)) && !touching.Contains((a, b)))
+                    if (boxA.Intersects(boxes[j]) && now.Add((a, b)) && !touching.Contains((a, b)))
                     {
                         entered.Add((a, b));
                     }
