@@ -20,7 +20,9 @@ public class ActivePlayerSwitcher : MonoBehaviour
     void Start()
     {
         activePlayer = player1;
-        SetActivePlayer(player1);
+        // Unassigned players are found and paired in Update.
+        if (player1 != null)
+            SetActivePlayer(player1);
     }
 
     void Update()
@@ -35,6 +37,7 @@ public class ActivePlayerSwitcher : MonoBehaviour
             {
                 player1 = foundPlayers[0].GetComponent<PlayerInput>();
                 player2 = foundPlayers[1].GetComponent<PlayerInput>();
+                SetActivePlayer(player1);
             }
             // Switching is skipped on the frame the players are found.
             return;

@@ -41,18 +41,18 @@ public class HoldButtonPress : MonoBehaviour
     {
         if (other.CompareTag("Player"))
         {
-            // Exit enables the same controllers that entry did; nothing here turns them off.
+            // Exit turns off the controller that entry turned on.
             LinkedObject.InteractAlternate();
             currentMaterial = originalMaterial;
             ButtonThing.GetComponent<Renderer>().material = originalMaterial;
             
             if (other.gameObject == Spider)
             {
-                Cannon.GetComponent<CannonController>().enabled = true;
+                Cannon.GetComponent<CannonController>().enabled = false;
             }
             else
             {
-                Spider.GetComponent<SpiderController>().enabled = true;
+                Spider.GetComponent<SpiderController>().enabled = false;
             }
         }
     }

@@ -125,6 +125,7 @@ public class CannonTests : LevelTest
         Engine.Run(0.1f);
         Assert.Equal(1, probe.alternates);
         Assert.Same(button.originalMaterial, button.GetComponent<Renderer>().material);
+        Assert.False(cannon.GetComponent<CannonController>().enabled);
     }
 
     [Fact]
@@ -272,13 +273,15 @@ public class ActivePlayerSwitcherTests : LevelTest
         PlayerInput first = Player("Monkey");
         PlayerInput second = Player("Spider");
         ActivePlayerSwitcher switcher = new GameObject("Switcher").AddComponent<ActivePlayerSwitcher>();
-        Engine.RunFrame();
+        Assert.DoesNotContain("Exception", Logged(() => Engine.RunFrame()));
         Assert.Same(first, switcher.player1);
         Assert.Same(second, switcher.player2);
+        Assert.True(Holds(first));
+        Assert.Empty(second.user.pairedDevices);
 
         Keyboard.current.Press(Key.LeftCtrl);
         Engine.RunFrame();
-        Assert.True(Holds(first));
-        Assert.Empty(second.user.pairedDevices);
+        Assert.True(Holds(second));
+        Assert.Empty(first.user.pairedDevices);
     }
 }
